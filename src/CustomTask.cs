@@ -137,7 +137,13 @@ namespace Netsis.CustumDllTask
                 result.Msg = "Görev hata ile sonlandı";
 
 
-                File.WriteAllText("C:\\temp\\CustomTask_ErrorLog.txt", exp.Message.ToString());
+                try
+                {
+                    File.WriteAllText("C:\\temp\\CustomTask_ErrorLog.txt", exp.Message.ToString());
+                }
+                catch (IOException)
+                {
+                }
 
 
                 return result;

@@ -72,5 +72,13 @@ public class CustomTaskTests
         Assert.NotNull(result.ExecuterEx);
         Assert.Equal(result.ExecuterEx.Message, File.ReadAllText(ErrorFile));
         Assert.False(File.Exists(LogFile));
+
+        // No folder for the error file: Run still returns the error.
+        string home = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = Directory.CreateDirectory("gone").FullName;
+        Directory.Delete("../gone");
+        result = new CustomTask().Run(new TaskSettings());
+        Environment.CurrentDirectory = home;
+        Assert.Equal(CodeExecuteStatus.EXECUTE_ERROR, result.Status);
     }
 }
