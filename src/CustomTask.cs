@@ -59,7 +59,7 @@ namespace Netsis.CustumDllTask
         {
             Kernel aKernel = null;
             Sirket aSirket = null;
-            NetRS qry2 = null;
+            NetRS qry = null;
             string Query = "";
 
             TaskExecuteResult result = new TaskExecuteResult();
@@ -83,14 +83,14 @@ namespace Netsis.CustumDllTask
 
                 aSirket.StokHareketKontrol("", "");
                 Query = @"SELECT TOP 5 FATIRS_NO FROM TBLFATUIRS ORDER BY TARIH DESC";
-                qry2 = aKernel.yeniNetRS(aSirket);
-                qry2.Ac(Query);
+                qry = aKernel.yeniNetRS(aSirket);
+                qry.Ac(Query);
 
                 // With no invoices the loop body never runs, and no document numbers are logged.
-                while (qry2.EOF == false)
+                while (qry.EOF == false)
                 {
-                    txlog += "Belge No: " + qry2.FieldByName("FATIRS_NO").AsString + Environment.NewLine;
-                    qry2.SonrakiK();
+                    txlog += "Belge No: " + qry.FieldByName("FATIRS_NO").AsString + Environment.NewLine;
+                    qry.SonrakiK();
                 }
 
 
@@ -101,7 +101,7 @@ namespace Netsis.CustumDllTask
 
                 // The column is set to itself, so matching rows keep their stored values.
                 Query = "UPDATE TBLURMPAR SET KAYITTARIHI = KAYITTARIHI WHERE KAYITTARIHI > '" + Tarih + "'";
-                qry2.Calistir(Query);
+                qry.Calistir(Query);
 
                 txlog += "Test Sonu" + Environment.NewLine;
 
@@ -115,9 +115,9 @@ namespace Netsis.CustumDllTask
                 File.WriteAllText("C:\\temp\\CustomTaskLog.txt", txlog);
 
                 string txParam = "Parametreler : " + Environment.NewLine;
-                foreach (TaskParam aTaskPram in pTaskSettings.PARAMS)
+                foreach (TaskParam aTaskParam in pTaskSettings.PARAMS)
                 {
-                    txParam += aTaskPram.DESCRIPTION + " : " + aTaskPram.VALUE + Environment.NewLine;
+                    txParam += aTaskParam.DESCRIPTION + " : " + aTaskParam.VALUE + Environment.NewLine;
                 }
 
                 File.WriteAllText("C:\\temp\\CustomTaskParameter.txt", txParam);
@@ -153,7 +153,7 @@ namespace Netsis.CustumDllTask
                 // Released in reverse order of creation: the query first, then the company after
                 // LogOff, then the kernel after FreeNetsisLibrary. Each is null-checked because an
                 // exception can leave later objects unassigned.
-                if (qry2 != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(qry2);
+                if (qry != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(qry);
 
                 if (aSirket != null)
                 {
