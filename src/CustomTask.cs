@@ -139,7 +139,7 @@ namespace Netsis.CustumDllTask
 
                 try
                 {
-                    File.WriteAllText("C:\\temp\\CustomTask_ErrorLog.txt", exp.Message.ToString());
+                    File.WriteAllText("C:\\temp\\CustomTask_ErrorLog.txt", exp.Message);
                 }
                 catch (IOException)
                 {
